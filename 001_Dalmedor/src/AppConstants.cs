@@ -1,0 +1,12 @@
+namespace Dalmedor {
+    public class AppConstants {
+        public const string Domain = "https://portal.example/";
+        public const string AndroidAppCenterAppSecret = "<android-appcenter-app-secret>";
+        public const string iOSAppCenterAppSecret = "<ios-appcenter-app-secret>";
+        /// <summary>
+        /// Six-digit hex RGB colour in #rrggbb form.
+        /// </summary>
+        public const string NotificationColor = "#ff6600";
+        public const string SecureStoragePrefix = "dalmedor";
+    }
+}

@@ -1,0 +1,13 @@
+namespace Dalmedor.Tools
+{
+    /// <summary>
+    /// Prefixes secure storage keys so app values get their own names.
+    /// </summary>
+    public static class SecureStorageNameProvider
+    {
+        public static string GetValueName(string valueName)
+        {
+            return $"dalmedor-{valueName}";
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Prism.Navigation;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Dalmedor.Views
+{
+    [XamlFilePath("Views\\TestCrashPage.xaml")]
+    public partial class TestCrashPage : ContentPage, IDestructible
+    {
+        public TestCrashPage()
+        {
+            // Loads the XAML, whose AutowireViewModel attribute sets the BindingContext.
+            InitializeComponent();
+        }
+        public void Destroy()
+        {
+        }
+    }
+}
