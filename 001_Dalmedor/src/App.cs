@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.Threading.Tasks;
 
 using Dalmedor.Data;
 using Dalmedor.Tools;
+using Dalmedor.Views;
 
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -74,6 +76,29 @@ namespace Dalmedor
             }
         }
 
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IDalmedorProxy, DalmedorProxy>();
+
+            containerRegistry.RegisterForNavigation<MyMasterDetail>();
+            containerRegistry.RegisterForNavigation<MyNavigationPage>();
+            containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<SchedulePage>();
+            containerRegistry.RegisterForNavigation<ShiftPage>();
+            containerRegistry.RegisterForNavigation<LeavePage>();
+            containerRegistry.RegisterForNavigation<LeaveDetailsPage>();
+            containerRegistry.RegisterForNavigation<LeaveBalanceDetailsPage>();
+            containerRegistry.RegisterForNavigation<AddLeavePage>();
+            containerRegistry.RegisterForNavigation<AvailabilityPage>();
+            containerRegistry.RegisterForNavigation<AddExtraAvailabilityPage>();
+            containerRegistry.RegisterForNavigation<NotificationsPage>();
+            containerRegistry.RegisterForNavigation<NotificationDetailsPage>();
+            containerRegistry.RegisterForNavigation<ClockPage>();
+            containerRegistry.RegisterForNavigation<AboutPage>();
+            containerRegistry.RegisterForNavigation<PrivacyStatementPage>();
+            containerRegistry.RegisterForNavigation<TestCrashPage>();
+        }
+
         protected override void OnStart()
         {
             CrossFirebasePushNotification.Current.Subscribe("general");
@@ -88,7 +113,7 @@ namespace Dalmedor
                 CrossConnectivity.Current.ConnectivityTypeChanged += ConnectivityTypeChanged;
             }
 
-            AppCenter.Start("android={android-app-secret};" + "ios={ios-app-secret};", typeof(Analytics), typeof(Crashes));
+            AppCenter.Start($"android={AppConstants.AndroidAppCenterAppSecret};" + $"ios={AppConstants.iOSAppCenterAppSecret};", typeof(Analytics), typeof(Crashes));
         }
 
         protected override void OnSleep()
@@ -113,7 +138,7 @@ namespace Dalmedor
                 return;
             }
 
-            if (DalmedorProxy.GetProfileAsync() == null)
+            if (Task.Run(() => DalmedorProxy.GetProfileAsync()).Result == null)
             {
                 if (DalmedorProxy.CredentialsAreSet())
                 {

@@ -1,6 +1,6 @@
 namespace Dalmedor {
     public class AppConstants {
-        public const string Domain = "https://portal.example/";
+        public static string Domain => System.Environment.GetEnvironmentVariable("DALMEDOR_DOMAIN") ?? "https://portal.example/";
         public const string AndroidAppCenterAppSecret = "<android-appcenter-app-secret>";
         public const string iOSAppCenterAppSecret = "<ios-appcenter-app-secret>";
         /// <summary>

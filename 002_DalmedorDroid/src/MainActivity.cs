@@ -18,7 +18,7 @@ namespace Dalmedor.Droid
     /// Handling ScreenSize and Orientation here keeps rotation from recreating the activity and
     /// reloading the Forms app.
     /// </summary>
-    [Activity(Label = "Dalmedor", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
+    [Activity(Label = "Dalmedor", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation)]
     public class MainActivity : FormsAppCompatActivity
     {
         protected override void OnCreate(Bundle bundle)
@@ -52,7 +52,7 @@ namespace Dalmedor.Droid
             
             Xamarin.Forms.Forms.Init(this, bundle);
 
-            LoadApplication(new App(null));
+            LoadApplication(new App(new AndroidInitializer()));
 
             // Without Play Services, Firebase is skipped, and the check records an analytics event
             // instead.

@@ -101,7 +101,7 @@ namespace Dalmedor.Droid
 
             FirebasePushNotificationManager.Initialize(this, false, true, true);
             FirebasePushNotificationManager.IconResource = Resource.Drawable.icon;
-            FirebasePushNotificationManager.Color = Color.ParseColor("#ff6600");
+            FirebasePushNotificationManager.Color = Color.ParseColor(AppConstants.NotificationColor);
 
             // OnCreate runs once per process, so this logging handler is attached once.
             CrossFirebasePushNotification.Current.OnNotificationReceived += (s, p) =>
@@ -120,7 +120,7 @@ namespace Dalmedor.Droid
             {
                 var eventName = "Play Services not available";
                 var attributes = new System.Collections.Generic.Dictionary<string, string> {
-                        { "deviceId", App.FirebaseDeviceRegister.GetDeviceId() },
+                        { "deviceId", App.FirebaseDeviceRegister?.GetDeviceId() },
                     };
                 Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventName, attributes);
             }

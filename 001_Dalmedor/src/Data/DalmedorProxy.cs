@@ -16,7 +16,7 @@ namespace Dalmedor.Data
     public class DalmedorProxy : IDalmedorProxy
     {
         private readonly HttpClient client;
-        private const string baseUrl = "https://portal.example/";
+        private readonly string baseUrl = AppConstants.Domain;
 
         public DalmedorProxy()
         {

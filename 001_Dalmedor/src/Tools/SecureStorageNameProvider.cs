@@ -7,7 +7,7 @@ namespace Dalmedor.Tools
     {
         public static string GetValueName(string valueName)
         {
-            return $"dalmedor-{valueName}";
+            return $"{AppConstants.SecureStoragePrefix}-{valueName}";
         }
     }
 }

@@ -176,7 +176,7 @@ namespace Dalmedor.ViewModels
         public DelegateCommand ForgotPasswordCommand { get; set; }
         private void ForgotPassword()
         {
-            Device.OpenUri(new Uri("https://portal.example/site/WachtwoordVergeten.aspx"));
+            Device.OpenUri(new Uri(AppConstants.Domain + "site/WachtwoordVergeten.aspx"));
         }
 
         // OnNavigatedTo

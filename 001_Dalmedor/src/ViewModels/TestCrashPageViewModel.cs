@@ -1,3 +1,4 @@
+using Microsoft.AppCenter.Crashes;
 using Prism.Commands;
 using Prism.Navigation;
 
@@ -27,10 +28,12 @@ namespace Dalmedor.ViewModels
         public DelegateCommand GenerateTestCrashCommand { get; private set; }
 
         /// <summary>
-        /// Has no body, so the command does nothing and CrashCreated is never set.
+        /// Reports a test crash to App Center and shows the notice.
         /// </summary>
         private async void GenerateTestCrash()
         {
+            Crashes.TrackError(new TestCrashException());
+            CrashCreated = true;
         }
     }
 }

@@ -9,11 +9,6 @@ namespace Dalmedor.Views
 {
     public partial class AddLeavePage : ContentPage, IDestructible
     {
-        public AddLeavePage()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             var tabTextColorConverter = new BoolToColorConverter
@@ -34,7 +29,7 @@ namespace Dalmedor.Views
                     new Setter { Property = VisualElement.HeightRequestProperty, Value = 50d },
                     new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand },
                     new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(16) }
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(16) }
                 }
             };
 
@@ -54,7 +49,7 @@ namespace Dalmedor.Views
                 Setters =
                 {
                     new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Horizontal },
-                    new Setter { Property = Layout.PaddingProperty, Value = OnPlatformValue(default(Thickness), new Thickness(0, 12)) }
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = OnPlatformValue(default(Thickness), new Thickness(0, 12)) }
                 }
             };
 

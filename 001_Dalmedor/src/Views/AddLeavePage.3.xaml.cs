@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Navigation;
-using Dalmedor.Models;
 
 namespace Dalmedor.Views
 {
@@ -15,6 +14,14 @@ namespace Dalmedor.Views
 			// Resolves the XAML element named "This" after loading; stays null if the markup
 			// declares no such name.
 			This = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ContentPage> ((global::Xamarin.Forms.Element) this, "This");
+		}
+
+		/// <summary>
+		/// Makes one hours row of the form.
+		/// </summary>
+		private object LoadHourTemplate()
+		{
+			return new LeaveRowTemplate { root = this }.LoadDataTemplate();
 		}
 
 		/// <summary>

@@ -2,9 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism.Ioc;
 using Prism.Navigation;
-using Dalmedor.Models;
-using Dalmedor.Services;
-using Dalmedor.DTO;
 using Newtonsoft.Json;
 using Prism.Services;
 

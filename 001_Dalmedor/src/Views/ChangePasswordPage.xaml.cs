@@ -5,7 +5,6 @@ using Prism.Navigation;
 
 using Dalmedor.Controls;
 using Dalmedor.ViewModels;
-using Dalmedor.Enums;
 
 namespace Dalmedor.Views
 {

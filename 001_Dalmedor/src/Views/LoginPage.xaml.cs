@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 using Dalmedor.Controls;
 using Dalmedor.ViewModels;
-using Dalmedor.Enums;
 
 namespace Dalmedor.Views
 {

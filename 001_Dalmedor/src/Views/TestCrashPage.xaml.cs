@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalmedor.Views
 {
-    [XamlFilePath("Views\\TestCrashPage.xaml")]
     public partial class TestCrashPage : ContentPage, IDestructible
     {
         public TestCrashPage()
