@@ -40,8 +40,11 @@ namespace Android.App
                 case "screen":
                     return null;
                 case "tap":
-                    var line = Find(Lines(), argument) ?? throw new ArgumentException("Niets om te tikken: " + argument);
-                    Tap(line);
+                    if (!Find(Lines(), argument).Any(Tap))
+                    {
+                        throw new ArgumentException("Niets om te tikken: " + argument);
+                    }
+
                     return null;
                 case "type":
                     return Input<InputView>(argument, false, (view, value) =>
@@ -246,7 +249,7 @@ namespace Android.App
 
             // A horizontal row of plain texts reads as one line.
             if (element is StackLayout stack && stack.Orientation == StackOrientation.Horizontal && children.Count > 1
-                && children.All(c => c.Tap == null && (c.Element is Label || c.Element is Image)))
+                && stack.Children.All(c => c is Label))
             {
                 var text = string.Join(" ", children.Select(c => c.Text));
                 lines.Add(new Line { Text = text, Key = text, Element = children[0].Element });
@@ -256,22 +259,25 @@ namespace Android.App
             lines.AddRange(children);
         }
 
-        private static Line Find(List<Line> lines, string text)
+        /// <summary>
+        /// Lines showing exactly the text first, then lines that contain it.
+        /// </summary>
+        private static IEnumerable<Line> Find(List<Line> lines, string text)
         {
-            return lines.FirstOrDefault(l => string.Equals(l.Key?.Trim(), text, StringComparison.OrdinalIgnoreCase))
-                ?? lines.FirstOrDefault(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            return lines.Where(l => string.Equals(l.Key?.Trim(), text, StringComparison.OrdinalIgnoreCase))
+                .Concat(lines.Where(l => l.Key != null && l.Key.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0));
         }
 
         /// <summary>
         /// A tap on an element without its own action goes to the nearest element around it that
         /// takes taps.
         /// </summary>
-        private static void Tap(Line line)
+        private static bool Tap(Line line)
         {
             if (line.Tap != null)
             {
                 line.Tap();
-                return;
+                return true;
             }
 
             for (var element = line.Element; element != null; element = element.Parent)
@@ -279,11 +285,11 @@ namespace Android.App
                 if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                 {
                     tap.SendTapped(view);
-                    return;
+                    return true;
                 }
             }
 
-            throw new ArgumentException("Dit neemt geen tik aan: " + line.Text);
+            return false;
         }
 
         /// <summary>

@@ -32,21 +32,28 @@ namespace Dalmedor.Controls
             }
         }
 
+        /// <summary>
+        /// Runs after the current change of the toolbar, which may be the one that gave this item
+        /// its binding context.
+        /// </summary>
         private void UpdateToolbar()
         {
-            if (this.page == null)
+            Device.BeginInvokeOnMainThread(() =>
             {
-                return;
-            }
+                if (this.page == null)
+                {
+                    return;
+                }
 
-            if (!IsVisible)
-            {
-                this.page.ToolbarItems.Remove(this);
-            }
-            else if (!this.page.ToolbarItems.Contains(this))
-            {
-                this.page.ToolbarItems.Add(this);
-            }
+                if (!IsVisible)
+                {
+                    this.page.ToolbarItems.Remove(this);
+                }
+                else if (!this.page.ToolbarItems.Contains(this))
+                {
+                    this.page.ToolbarItems.Add(this);
+                }
+            });
         }
     }
 }
