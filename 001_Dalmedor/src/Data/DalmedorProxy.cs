@@ -750,9 +750,10 @@ namespace Dalmedor.Data
         private void ClearCredentialsIfUnauthorized(Exception ex)
         {
             // Matches on the exception message text, not a status code. It relies on the message
-            // EnsureSuccessStatusCode builds for a 401, so methods that check IsSuccessStatusCode
-            // instead never reach this path, because no exception is thrown for a 401.
-            if (ex?.Message == "401 (Unauthorized)")
+            // EnsureSuccessStatusCode builds for a 401, which holds "401 (Unauthorized)" on every
+            // runtime, so methods that check IsSuccessStatusCode instead never reach this path,
+            // because no exception is thrown for a 401.
+            if (ex?.Message.Contains("401 (Unauthorized)") == true)
             {
                 // The in-memory header is dropped first so later calls go out unauthenticated even
                 // if secure storage is unavailable. The stored keys are removed next so the next
