@@ -23,6 +23,9 @@ namespace Android.App
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         private readonly Thread mainThread;
         private readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
+        /// <summary>
+        /// What the phone showed outside the app since the last screen: opened links and the like.
+        /// </summary>
         private readonly List<string> notices = new List<string>();
         private int busy;
         private int requestsInFlight;
@@ -56,11 +59,6 @@ namespace Android.App
         public bool IsMainThread => Thread.CurrentThread == mainThread;
 
         public Application ApplicationInstance { get; private set; }
-
-        /// <summary>
-        /// What the phone showed outside the app since the last screen: opened links and the like.
-        /// </summary>
-        public IList<string> Notices => notices;
 
         public IEnumerable<string> RunningServices => services.Keys.Select(t => t.Name);
 

@@ -193,7 +193,7 @@ namespace Prism.Navigation
         /// <summary>
         /// The page the user sees: the detail of a master-detail page, the top of a navigation page.
         /// </summary>
-        public static Page GetShownPage(Page root)
+        private static Page GetShownPage(Page root)
         {
             switch (root)
             {

@@ -1,16 +1,10 @@
-using System.Collections.Generic;
-
 namespace Dalmedor.Data
 {
     /// <summary>
     /// Value composition of a leave balance of one customer.
     /// </summary>
-    public class LeaveBalance
+    public class LeaveBalance : LeaveBalanceDto
     {
-        public string Type { get; set; }
-        public string TypeName { get; set; }
-        public decimal CurrentBalance { get; set; }
-        public List<LeaveBalanceMutationDto> LeaveBalances { get; set; }
         public string CustomerName { get; set; }
         public bool IsFirstOfCustomer { get; set; }
         public bool UserHasMultipleCustomers { get; set; }
