@@ -35,6 +35,7 @@ namespace Dalmedor.Tests
             using (var session = new AppSession())
             {
                 Assert.Contains("Voer je gebruikersnaam en wachtwoord in", session.Do("tap Inloggen"));
+                Assert.Contains("Voer je wachtwoord in", session.Do("type Gebruikersnaam jan", "tap Inloggen"));
                 Assert.Contains("Ongeldige gebruikersnaam/wachtwoord combinatie",
                     session.Do("type Gebruikersnaam jan", "type Wachtwoord fout", "tap Inloggen"));
 
