@@ -1,10 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Dalmedor.ViewModels;
 using Plugin.FirebasePushNotification;
 using Plugin.SecureStorage;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalmedor.Tests
@@ -299,7 +297,7 @@ namespace Dalmedor.Tests
             using (var session = new AppSession())
             {
                 session.LogIn();
-                session.Phone.Run(() => ((MyMasterDetailViewModel)Application.Current.MainPage.BindingContext).NavigateCommand.Execute("MyNavigationPage/TestCrashPage"));
+                Assert.StartsWith("== Genereer test crash ==", session.Do("menu", "tap Over", "tap Genereer test crash"));
                 var screen = session.Do("tap Genereer test crash");
                 Assert.Contains("Crash gegenereerd.", screen);
                 Assert.Contains("Crashes.TrackError TestCrashException", session.Telemetry.ToString());

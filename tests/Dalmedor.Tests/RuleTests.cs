@@ -32,6 +32,7 @@ namespace Dalmedor.Tests
             Assert.Equal($"4 maart {year - 1}", DateFormatter.AddYearIfDifferent("d MMMM", new DateTime(year - 1, 3, 4)));
             Assert.Equal($"04-03-{year - 1}", DateFormatter.AddYearIfDifferent("dd-MM", new DateTime(year - 1, 3, 4)));
             Assert.Equal("wo", DateFormatter.AddYearIfDifferent("ddd", new DateTime(2025, 3, 5)));
+            Assert.Equal("10:00", DateFormatter.AddYearIfDifferent("HH:mm", new DateTime(year + 1, 1, 23, 10, 0, 0)));
 
             Assert.Equal("ma. 29 april t/m zo. 5 mei 2024", DateFormatter.GetFullDateAsShortAsPossible(new DateTime(2024, 4, 29), new DateTime(2024, 5, 5)));
         }

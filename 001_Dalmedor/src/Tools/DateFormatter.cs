@@ -18,9 +18,9 @@ namespace Dalmedor.Tools
 
             if (date.Year != DateTime.Today.Year && !format.Contains("y"))
             {
-                // The year is only added when the format holds a month or minute part ("m" or
-                // "M"); "-" separated formats get "-yyyy", others " yyyy".
-                if (format.Contains("m") || format.Contains("M"))
+                // The year is only added when the format holds a month part ("M"); "-" separated
+                // formats get "-yyyy", others " yyyy".
+                if (format.Contains("M"))
                 {
                     format += (format.Contains("-") ? "-" : " ") + "yyyy";
                 }

@@ -8,8 +8,8 @@ using Plugin.DeviceInfo;
 namespace Dalmedor.ViewModels
 {
     /// <summary>
-    /// View model for the about screen: a fixed two-row list whose rows may carry a navigation
-    /// target as their command parameter.
+    /// View model for the about screen: a fixed list of two rows, three in a Debug build, whose
+    /// rows may carry a navigation target as their command parameter.
     /// </summary>
     public class AboutPageViewModel : ViewModelBase
     {
@@ -23,8 +23,8 @@ namespace Dalmedor.ViewModels
             {
                 new ListItemViewModel()
                 {
-                    // Only this row has a CommandParameter; the version row leaves it null, so
-                    // tapping it is ignored by Navigate.
+                    // This row and the Debug build's test crash row have a CommandParameter; the
+                    // version row leaves it null, so tapping it is ignored by Navigate.
                     Title = "Privacybeleid bekijken",
                     Description = "",
                     CommandParameter = "PrivacyStatementPage"
@@ -33,7 +33,15 @@ namespace Dalmedor.ViewModels
                 {
                     Title = "Versie",
                     Description = CrossDeviceInfo.Current.AppVersion,
-                }
+                },
+#if DEBUG
+                new ListItemViewModel()
+                {
+                    Title = "Genereer test crash",
+                    Description = "",
+                    CommandParameter = "TestCrashPage"
+                },
+#endif
             };
         }
 
