@@ -224,9 +224,15 @@ namespace Dalmedor.PortalServer
 
         /// <summary>
         /// One row per week the range touches, with the contract's hours for its working days.
+        /// A range that does not end after its start is refused.
         /// </summary>
         public static object GetBreakdown(SeedCustomer customer, DateTime start, DateTime end)
         {
+            if (end <= start)
+            {
+                return Results.BadRequest("Het einde van het verlof ligt niet na het begin.");
+            }
+
             var rows = new List<object>();
             for (var monday = Monday(start); monday <= end; monday = monday.AddDays(7))
             {
@@ -334,6 +340,11 @@ namespace Dalmedor.PortalServer
             if (period.From >= period.To)
             {
                 return Results.BadRequest("Het einde ligt niet na het begin.");
+            }
+
+            if (extraAvailability.Any(p => p.From < period.To && period.From < p.To))
+            {
+                return Results.BadRequest("Er is al extra beschikbaarheid in deze periode.");
             }
 
             period.Key = "E-" + Guid.NewGuid().ToString("N").Substring(0, 8);

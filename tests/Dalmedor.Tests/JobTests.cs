@@ -96,6 +96,10 @@ namespace Dalmedor.Tests
 
                 Assert.Contains($"Week {ISOWeek.GetWeekOfYear(DateTime.Today.AddDays(7))}", session.Do("tap 〉"));
                 Assert.Contains($"Week {week}", session.Do("tap 〈"));
+
+                session.Store.Seed.Employee.Password = "gewijzigd";
+                Assert.Contains("[alert] Fout opgetreden: Het rooster kon niet worden geladen.", session.Do("tap 〉"));
+                Assert.Contains("[alert] Fout opgetreden", session.Do("tap Ok", "tap 〈"));
             }
         }
 
@@ -169,12 +173,19 @@ namespace Dalmedor.Tests
                 var secondWeek = ISOWeek.GetWeekOfYear(monday.AddDays(7));
                 Assert.Contains($"Aantal uur week {firstWeek}", screen);
                 Assert.Contains($"Aantal uur week {secondWeek}", screen);
+                Assert.Contains("Geef een periode op.", session.Do($"type Aantal uur week {firstWeek} 32", $"type Aantal uur week {secondWeek} 8",
+                    $"date Einddatum {monday.AddDays(-1):yyyy-MM-dd}", "tap Verlof aanvragen"));
 
-                screen = session.Do($"type Aantal uur week {firstWeek} 32", $"type Aantal uur week {secondWeek} 8", "tap Verlof aanvragen");
+                screen = session.Do("tap Ok", $"date Einddatum {monday.AddDays(8):yyyy-MM-dd}",
+                    $"type Aantal uur week {firstWeek} 32", $"type Aantal uur week {secondWeek} 8", "tap Verlof aanvragen");
                 Assert.StartsWith("== Mijn verlof ==", screen);
                 var added = session.Store.Leaves.Single(l => l.RequestedOn.Date == DateTime.Today);
                 Assert.Equal(40, added.Hours);
                 Assert.Equal(monday.AddHours(8), added.From);
+
+                session.Store.Seed.Customers.Clear();
+                Assert.Contains("Selecteer een werkgever.", session.Do("tap Verlof toevoegen", "tap Verlof aanvragen"));
+                Assert.DoesNotContain("Unhandled", session.Telemetry.ToString());
             }
         }
 
@@ -190,6 +201,9 @@ namespace Dalmedor.Tests
                 session.Do("tap 〈", "tap Extra beschikbaarheid toevoegen", "tap ma", "tap 08:00 - 12:00", "tap Beschikbaarheid opgeven");
                 Assert.Contains("[alert] Extra beschikbaarheid verwijderen?", session.Do("tap ic_delete"));
                 Assert.DoesNotContain("[ic_delete]", session.Do("tap Ja"));
+
+                session.Store.Seed.Employee.Password = "gewijzigd";
+                Assert.Contains("[alert] Fout opgetreden: De beschikbaarheid kon niet worden geladen.", session.Do("tap 〉"));
             }
         }
 
@@ -203,6 +217,10 @@ namespace Dalmedor.Tests
                     "tap di", "tap do", "time Starttijd 22:00", "time Eindtijd 06:00", "tap Beschikbaarheid opgeven");
                 Assert.StartsWith("== Beschikbaarheid ==", screen);
                 Assert.Equal(2, screen.Split('\n').Count(l => l.Trim() == "22:00 - 06:00 uur"));
+
+                screen = session.Do("tap Extra beschikbaarheid toevoegen", "tap di", "tap vr", "time Starttijd 22:00", "time Eindtijd 06:00", "tap Beschikbaarheid opgeven");
+                Assert.Contains("[alert] Fout opgetreden: Extra beschikbaarheid opgeven is niet gelukt", screen);
+                Assert.Equal(3, session.Do("tap Ok", "back").Split('\n').Count(l => l.Trim() == "22:00 - 06:00 uur"));
             }
         }
 
@@ -233,6 +251,9 @@ namespace Dalmedor.Tests
                 var screen = session.Do("tap Ok", "tap Uit");
                 Assert.DoesNotContain("Kostenplaats", screen);
                 Assert.Contains("[alert] Succesvol uitgeklokt", session.Do("tap Uitklokken"));
+
+                session.Store.Seed.Customers.Clear();
+                Assert.Contains("Selecteer een werkgever.", session.Do("tap Ok", "menu", "tap Klokken", "tap Inklokken"));
             }
         }
 

@@ -15,6 +15,15 @@ namespace Dalmedor.Behaviors {
 			this.AssociatedObject.ItemDisappearing += AdjustHeight;
 		}
 
+		protected override void OnDetachingFrom(BindableObject bindable)
+		{
+			// Removed before the base clears AssociatedObject, so no item event reaches a
+			// detached behavior.
+			this.AssociatedObject.ItemAppearing -= AdjustHeight;
+			this.AssociatedObject.ItemDisappearing -= AdjustHeight;
+			base.OnDetachingFrom(bindable);
+		}
+
 		private void AdjustHeight(object sender, ItemVisibilityEventArgs args)
 		{
 			var itemsSource = this.AssociatedObject.ItemsSource;

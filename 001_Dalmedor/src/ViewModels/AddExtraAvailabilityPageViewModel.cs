@@ -156,13 +156,15 @@ namespace Dalmedor.ViewModels
                         To = to
                     };
 
-                    // Each day is sent separately; a failure is only tracked and the loop
-                    // continues, so some days may be registered while others are not, and the page
-                    // still closes.
-                    await App.DalmedorProxy.AddExtraAvailabilityAsync(dto);
-                    // Set once any day succeeds; OnNavigatedFrom uses it to decide whether the
-                    // previous page reloads.
-                    availabilityAdded = true;
+                    // Each day is sent separately; a registered day is deselected, so the days
+                    // that failed stay selected and a new tap sends only those.
+                    if (await App.DalmedorProxy.AddExtraAvailabilityAsync(dto))
+                    {
+                        // Set once any day succeeds; OnNavigatedFrom uses it to decide whether the
+                        // previous page reloads.
+                        availabilityAdded = true;
+                        day.IsSelected = false;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -171,6 +173,12 @@ namespace Dalmedor.ViewModels
             }
 
             IsSubmitted = false;
+            if (Days.Any(d => d.IsSelected))
+            {
+                await dialogService.DisplayAlertAsync("Fout opgetreden", "Extra beschikbaarheid opgeven is niet gelukt voor alle gekozen dagen. Probeer het nogmaals.", "Ok");
+                return;
+            }
+
             await navigationService.GoBackAsync();
         }
 

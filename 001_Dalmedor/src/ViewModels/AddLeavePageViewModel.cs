@@ -329,8 +329,8 @@ namespace Dalmedor.ViewModels
             if (this.Customers != null)
             {
                 this.CustomerNames = this.Customers.Select(c => c.Name).ToList();
-                // First() throws on an empty list; the null check does not cover an empty one.
-                this.SelectedCustomerName = this.Customers.First().Name;
+                // An empty list selects no customer, which validation then reports.
+                this.SelectedCustomerName = this.Customers.FirstOrDefault()?.Name;
             }
         }
 
@@ -464,6 +464,8 @@ namespace Dalmedor.ViewModels
                 if (selectedCustomer == null)
                     return true;
 
+                // Emptied first, so a failed breakdown leaves no weeks of earlier dates to send.
+                Hours = new ObservableCollection<LeaveWeekHour>();
                 try
                 {
                     var addLeaveInfoBreakdown = await App.DalmedorProxy.GetAddLeaveInfoBreakdownAsync(selectedCustomer.Id, startDate, endDate);

@@ -195,12 +195,16 @@ namespace Dalmedor.ViewModels
 
                 Days = new ObservableCollection<AvailabilityDayViewModel>(availabilityList);
 
-                // Stays true when an exception occurs, which keeps the week navigation locked.
                 IsLoading = false;
             }
             catch (Exception ex)
             {
+                // A failed schedule or availability request ends up here too, because its null
+                // result is dereferenced above. The week navigation is freed so the user can try
+                // again.
                 Crashes.TrackError(ex);
+                IsLoading = false;
+                await dialogService.DisplayAlertAsync("Fout opgetreden", "De beschikbaarheid kon niet worden geladen. Probeer het nogmaals.", "Ok");
             }
         }
 

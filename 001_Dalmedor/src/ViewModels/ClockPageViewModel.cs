@@ -230,12 +230,13 @@ namespace Dalmedor.ViewModels
 
             this.clockOverview = await App.DalmedorProxy.GetClockOverviewAsync();
             // If the overview or its customer list is null, the lists stay as they were and only
-            // the loading flag is cleared.
+            // the loading flag is cleared. An empty list selects no employer, which validation
+            // then reports.
             if (this.clockOverview != null && this.clockOverview.Customers != null)
             {
                 this.Customers = this.clockOverview.Customers;
                 this.CustomerNames = Customers.Select(c => c.Name).ToList();
-                this.SelectedCustomerName = Customers.First().Name;
+                this.SelectedCustomerName = Customers.FirstOrDefault()?.Name;
             }
 
             this.IsLoading = false;

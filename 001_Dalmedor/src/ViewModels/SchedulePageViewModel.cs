@@ -9,6 +9,7 @@ using Dalmedor.Tools;
 using Microsoft.AppCenter.Crashes;
 using Prism.Commands;
 using Prism.Navigation;
+using Prism.Services;
 
 namespace Dalmedor.ViewModels
 {
@@ -19,6 +20,7 @@ namespace Dalmedor.ViewModels
     public class SchedulePageViewModel : ViewModelBase
     {
         private readonly INavigationService navigationService;
+        private readonly IPageDialogService dialogService;
         private int weekNumber;
         private DateTime startDate;
         private bool enableConfirmationActions = false; // is false until the schedule object is retrieved from the server
@@ -29,9 +31,10 @@ namespace Dalmedor.ViewModels
         private ObservableCollection<ScheduleDayViewModel> days;
         private bool isLoading = true;
 
-        public SchedulePageViewModel(INavigationService navigationService)
+        public SchedulePageViewModel(INavigationService navigationService, IPageDialogService dialogService)
         {
             this.navigationService = navigationService;
+            this.dialogService = dialogService;
 
             PreviousWeekCommand = new DelegateCommand(PreviousWeek);
             NextWeekCommand = new DelegateCommand(NextWeek);
@@ -244,6 +247,11 @@ namespace Dalmedor.ViewModels
                 var schedule = await App.DalmedorProxy.GetScheduleAsync(date);
                 if (schedule == null)
                 {
+                    // A failed load ends loading on the asked date, so the week buttons can move
+                    // from it, and tells the user.
+                    StartDate = date;
+                    IsLoading = false;
+                    await dialogService.DisplayAlertAsync("Fout opgetreden", "Het rooster kon niet worden geladen. Probeer het nogmaals.", "Ok");
                     return;
                 }
 
