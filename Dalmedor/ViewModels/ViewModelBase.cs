@@ -8,7 +8,7 @@ namespace Dalmedor.ViewModels
     /// Base for all view models, giving property change support and empty navigation hooks to
     /// override.
     /// </summary>
-    public class ViewModelBase : BindableBase, INavigationAware, IAutoInitialize, IAbracadabra
+    public class ViewModelBase : BindableBase, INavigationAware, IAutoInitialize
     {
         public virtual void OnNavigatedFrom(INavigationParameters parameters)
         {
