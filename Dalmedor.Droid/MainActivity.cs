@@ -32,7 +32,7 @@ namespace Dalmedor.Droid
 
             // Status bar colouring exists only from API 21. Translucent status must be cleared and
             // system bar drawing enabled, or the colour does not show.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.Lollipop)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 Window.ClearFlags(WindowManagerFlags.TranslucentStatus);
                 Window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);
@@ -45,10 +45,10 @@ namespace Dalmedor.Droid
             // the Android keystore.
             SecureStorageImplementation.StorageType = StorageTypes.AndroidKeyStore;
 
-            CultureProvider cpview = new CultureProvider();
+            CultureProvider cultureProvider = new CultureProvider();
             // Only the UI thread's culture is set, and it is set before Forms init and app load so
             // shared code starts with it.
-            Thread.CurrentThread.CurrentCulture = cpview.GetValidCulture();
+            Thread.CurrentThread.CurrentCulture = cultureProvider.GetValidCulture();
             
             Xamarin.Forms.Forms.Init(this, bundle);
 

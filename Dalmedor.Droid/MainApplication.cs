@@ -23,8 +23,8 @@ namespace Dalmedor.Droid
         /// Xamarin.Android needs this constructor to create the managed Application from its Java
         /// peer.
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-            : base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+            : base(handle, transfer)
         {
         }
 
@@ -93,7 +93,7 @@ namespace Dalmedor.Droid
 
             // API 26 and later require a notification channel. The id and name are set before
             // Initialize so they are in place when it runs.
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 FirebasePushNotificationManager.DefaultNotificationChannelId = "DefaultChannel";
                 FirebasePushNotificationManager.DefaultNotificationChannelName = "General";
@@ -137,7 +137,7 @@ namespace Dalmedor.Droid
             {
                 AppContext.StartService(new Android.Content.Intent(AppContext, typeof(PushNotificationService)));
 
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.Kitkat)
+                if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
                 {
                     var pintent = PendingIntent.GetService(AppContext, 0, new Android.Content.Intent(AppContext, typeof(PushNotificationService)), 0);
                     AlarmManager alarm = (AlarmManager)AppContext.GetSystemService(Android.Content.Context.AlarmService);
@@ -160,7 +160,7 @@ namespace Dalmedor.Droid
                 // launch without Play Services.
                 AppContext.StopService(new Android.Content.Intent(AppContext, typeof(PushNotificationService)));
 
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.Kitkat)
+                if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Kitkat)
                 {
                     var pintent = PendingIntent.GetService(AppContext, 0, new Android.Content.Intent(AppContext, typeof(PushNotificationService)), 0);
                     AlarmManager alarm = (AlarmManager)AppContext.GetSystemService(Android.Content.Context.AlarmService);

@@ -3,7 +3,7 @@ using System;
 namespace Dalmedor.Data
 {
     /// <summary>
-    /// Represents an unavailibity
+    /// Represents an availability
     /// </summary>
     public class AvailabilityDto
     {

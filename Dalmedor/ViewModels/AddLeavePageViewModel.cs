@@ -11,7 +11,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using TimeSpan = System.TimeSpan;
 
 namespace Dalmedor.ViewModels
 {
@@ -248,7 +247,7 @@ namespace Dalmedor.ViewModels
                     }
 
                     // Template ids sent to the server: 0 part of day, 1 full day, 2 multiple days.
-                    addLeaveDto.LeaveTemplateId = IsPartOfDayTemplate ? 0 : 1;
+                    addLeaveDto.LeaveTemplateId = (int)(IsPartOfDayTemplate ? LeaveTemplateEnum.PartOfDay : LeaveTemplateEnum.FullDay);
                     var leavePeriod = new LeavePeriod
                     {
                         StartDate = FromDate,
@@ -268,7 +267,7 @@ namespace Dalmedor.ViewModels
                 }
                 else if (IsMultipleDaysTemplate)
                 {
-                    addLeaveDto.LeaveTemplateId = 2;
+                    addLeaveDto.LeaveTemplateId = (int)LeaveTemplateEnum.MultipleDays;
                     // One period per week in the breakdown; FromTime and ToTime are the
                     // time-of-day parts of each bound, e.g. 2024-03-04 08:30 gives "08:30:00".
                     addLeaveDto.LeavePeriods = Hours.Select(h => new LeavePeriod
@@ -521,12 +520,12 @@ namespace Dalmedor.ViewModels
 
             if (this.ShowHours)
             {
-                string decimalSeperator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                string decimalSeparator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
                 Regex hoursRegex;
                 // Accepts digits with at most one separator and at least one digit after it, e.g.
                 // "4", "3.5", ".5"; "4." is rejected.
-                if (decimalSeperator == ".")
+                if (decimalSeparator == ".")
                     hoursRegex = new Regex(@"^\d*\.?\d+$");
                 else
                     hoursRegex = new Regex(@"^\d*\,?\d+$");
@@ -534,7 +533,7 @@ namespace Dalmedor.ViewModels
                 // Blank entries pass this format check but are then rejected by the
                 // greater-than-zero check.
                 if (Hours.Any(h => !string.IsNullOrWhiteSpace(h.Duration) && !hoursRegex.IsMatch(h.Duration)))
-                    return $"Aantal uur kan alleen een heel of decimaal cijfer zijn (bijvoorbeeld 4 of 3{decimalSeperator}5).";
+                    return $"Aantal uur kan alleen een heel of decimaal cijfer zijn (bijvoorbeeld 4 of 3{decimalSeparator}5).";
 
                 if (Hours.Any(h => h.DurationDecimal <= 0))
                     return $"Aantal uur dient meer dan 0 te zijn.";
