@@ -8,9 +8,9 @@ using Xunit;
 namespace Dalmedor.Tests
 {
     /// <summary>
-    /// One test a job of the app, run from the phone as its users run it.
+    /// Each task of the app, run from the phone as its users run it.
     /// </summary>
-    public class JobTests
+    public class PhoneTests
     {
         [Fact]
         public void StartOpensLoginOrScheduleByTheStoredLogin()

@@ -15,7 +15,7 @@ using Xunit;
 namespace Dalmedor.Tests
 {
     /// <summary>
-    /// The rules and branches the jobs rest on, through the project's own code.
+    /// The rules and branches the pages rest on, through the project's own code.
     /// </summary>
     public class RuleTests
     {
